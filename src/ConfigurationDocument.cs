@@ -8,7 +8,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Windows;
 using System.Windows.Media;
-using NorleZo.API.Remote.Shared;
 using NorleZo.ApplicationFramework;
 using NorleZo.ApplicationFramework.Undo;
 using NorleZo.ArtemiSuite.Commands;
@@ -17,15 +16,13 @@ using NorleZo.ArtemiSuite.Recorder.Properties;
 using NorleZo.ArtemiSuite.Shared.UI;
 using NorleZo.ApplicationFramework.Commands;
 using NorleZo.AudioPlayer;
-using NorleZo.AudioPlayer.Contract;
 using NorleZo.Frontends.Source;
 using NorleZo.MeasuringSetup.Sensors;
 using NorleZo.Recorder;
 using NorleZo.Recorder.FlowControl.Core;
-using NorleZo.StaticResources.FileTypes;
+using NorleZo.StaticResources;
 using NorleZo.UGS;
 using NorleZo.UI.Framework.Dialog;
-using NorleZo.UPS.Apps.Core.Contracts.Layout.LayoutService;
 using NorleZo.UPS.Apps.Tools.ProgressPresentation;
 using NorleZo.Recorder.UI;
 using NorleZo.Recorder.UI.ViewModels;
@@ -96,7 +93,7 @@ namespace NorleZo.ArtemiSuite.Recorder
             this.configViewModel = new RecorderConfigurationViewModel(recorder, externalFlowItemProviders, documentationService, isLicensedToEdit, threadingService.UIThread, recentFilesSubject.AsObservable());
             // The name is read lazily from the field, so saving after a rename offers the current
             // name. Dirty tracking follows the view model's undo service.
-            this.persistenceHandler = new ConfigurationPersistanceHandler(() => this.documentName, this.SaveArchive, new Shared.Module.Persistence.UndoServiceDirtyState(configViewModel.UndoService));
+            this.persistenceHandler = new ConfigurationPersistanceHandler(() => this.documentName, this.SaveArchive, new RecorderDirtyState(configViewModel.UndoService));
 
             // This subscribes before the pending restore runs, so the FilePath set by doRestore
             // also renames the document.

@@ -7,7 +7,7 @@ using NorleZo.ApplicationFramework;
 using NorleZo.ArtemiSuite.Recorder.Properties;
 using NorleZo.ArtemiSuite.Shared.Module.Persistence;
 using NorleZo.Fundamentals.FileSystem;
-using NorleZo.StaticResources.FileTypes;
+using NorleZo.StaticResources;
 using NorleZo.UI.Framework.Dialog;
 using log4net;
 
@@ -29,7 +29,7 @@ namespace NorleZo.ArtemiSuite.Recorder
         private readonly Subject<Unit> saved = new Subject<Unit>();
         private readonly Subject<string> filePathChanged = new Subject<string>();
 
-        public ConfigurationPersistanceHandler(Func<string> getName, Action<string> saveToFile, UndoServiceDirtyState dirtyState)
+        public ConfigurationPersistanceHandler(Func<string> getName, Action<string> saveToFile, RecorderDirtyState dirtyState)
         {
             this.getName = getName;
             this.saveToFile = saveToFile;

@@ -1,5 +1,4 @@
 using NorleZo.API.Remote.Recorder;
-using NorleZo.API.Remote.Recorder.DataTypes;
 using System;
 using System.Linq;
 using System.ServiceModel;

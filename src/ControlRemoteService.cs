@@ -99,9 +99,9 @@ namespace NorleZo.ArtemiSuite.Recorder
 
             var adf = recorder.FrontendService.EnumerateAvailableFrontends(false).ToList();
 
-            // A null name is compared against the device type text; otherwise the friendly name
+            // A null name is matched by the descriptor's device type; otherwise the friendly name
             // must match exactly. The first match wins when names repeat.
-            var frontend = fd.Name == null ? adf?.FirstOrDefault(f => $"{f.Device}" == fd.Name) : adf?.FirstOrDefault(f => f.FriendlyName == fd.Name);
+            var frontend = fd.Name == null ? adf?.FirstOrDefault(f => $"{f.Device}" == fd.DeviceType) : adf?.FirstOrDefault(f => f.FriendlyName == fd.Name);
 
             if (frontend == null)
             {

@@ -2,15 +2,12 @@ using NorleZo.ApplicationEnvironment;
 using NorleZo.ApplicationFramework.Undo;
 using NorleZo.ArtemiSuite.Recorder.Properties;
 using NorleZo.ArtemiSuite.Shared.Module.Persistence;
-using NorleZo.ArtemiSuite.Shared.Provider;
 using NorleZo.AudioPlayer;
-using NorleZo.Components;
 using NorleZo.DataBinding;
 using NorleZo.Recorder.UI.Online;
 using NorleZo.Recorder.UI.ViewModels;
 using NorleZo.StaticResources.UI;
 using NorleZo.UI.Framework.Infrastructure;
-using NorleZo.XPlayer.Services;
 using System;
 using System.ComponentModel.Composition;
 using System.IO;
@@ -62,7 +59,7 @@ namespace NorleZo.ArtemiSuite.Recorder
 
             viewModel = new OnlineViewModel();
             viewModel.UndoService = (NorleZo.Presentation.UI.Undo.PresentationUndoService)UndoService;
-            persistenceHandler = new OnlineMonitorPersistanceHandler(() => DocumentName, SaveArchive, new Shared.Module.Persistence.UndoServiceDirtyState(UndoService));
+            persistenceHandler = new OnlineMonitorPersistanceHandler(() => DocumentName, SaveArchive, new RecorderDirtyState(UndoService));
             disposables.Add(persistenceHandler.FilePathChanged.Subscribe(fn => DocumentName = Path.GetFileNameWithoutExtension(fn)));
 
             viewModel.Init(recorderService.Recorder.OnlineAnalysis, recorderService.Recorder.AnalysisTrigger, bindingManagerFactory, recorderService.Recorder);

@@ -4,7 +4,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using NorleZo.ArtemiSuite.Shared.Module.Persistence;
 using NorleZo.Fundamentals.FileSystem;
-using NorleZo.StaticResources.FileTypes;
+using NorleZo.StaticResources;
 using NorleZo.UI.Framework.Dialog;
 using log4net;
 
@@ -31,7 +31,7 @@ namespace NorleZo.ArtemiSuite.Recorder
         private static readonly ILog logger = LogManager.GetLogger(typeof(NorleZo.Recorder.Recorder));
 
         public OnlineMonitorPersistanceHandler(Func<string> getName, Action<string> saveToFile,
-            UndoServiceDirtyState dirtyState)
+            RecorderDirtyState dirtyState)
         {
             this.getName = getName;
             this.saveToFile = saveToFile;

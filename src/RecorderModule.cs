@@ -7,7 +7,7 @@ using NorleZo.ArtemiSuite.Shared.Module;
 using NorleZo.ArtemiSuite.Shared.Module.Commands;
 using NorleZo.DataBinding;
 using NorleZo.Recorder;
-using NorleZo.StaticResources.FileTypes;
+using NorleZo.StaticResources;
 using NorleZo.StaticResources.UI;
 
 namespace NorleZo.ArtemiSuite.Recorder

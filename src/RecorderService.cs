@@ -6,7 +6,6 @@ using NorleZo.Recorder;
 using NorleZo.UGS;
 using System.ComponentModel.Composition;
 using NorleZo.UPS;
-using NorleZo.BaseTypes;
 using NorleZo.Documentation;
 using NorleZo.Variables;
 using NorleZo.Settings;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using NorleZo.ApplicationFramework.Commands;
-using NorleZo.BaseTypes;
 using NorleZo.Recorder.FlowControl.Core;
 using NorleZo.Recorder;
 

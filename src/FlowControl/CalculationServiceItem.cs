@@ -11,7 +11,6 @@ namespace NorleZo.ArtemiSuite.Recorder.FlowControl
     using NorleZo.API.Remote;
     using NorleZo.ArtemiSuite.Recorder.Properties;
     using NorleZo.Globalization;
-    using NorleZo.Postprocessing;
     using NorleZo.Recorder.FlowControl.Core;
     using NorleZo.StaticResources;
     using NorleZo.StaticResources.UI;

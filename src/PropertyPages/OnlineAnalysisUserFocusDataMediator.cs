@@ -24,6 +24,7 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages
     using System.Collections.Immutable;
     using System.Linq;
     using System.Reactive.Disposables;
+    using System.Reactive.Linq;
 
     /// <summary>A composition mediator that supports <see cref="OnlineAnalysisUserFocusData"/>.</summary>
     [ExportCompositionMediator(typeof(OnlineAnalysisUserFocusData))]

@@ -28,7 +28,7 @@ namespace NorleZo.Recorder.UI.PropertyPage
         {
             get
             {
-                return Presentation.Contents.Properties.PresentationContents_Strings.Title_ImageContentProperties;
+                return NorleZo.Presentation.Contents.Properties.PresentationContents_Strings.Title_ImageContentProperties;
             }
         }
 

@@ -112,7 +112,7 @@ namespace NorleZo.Recorder.UI.PropertyPage
 
         private static FrameworkElement createView()
         {
-            return new Presentation.Contents.SingleValuesTableContent.SingleValuesTableContentPropertyPage();
+            return new NorleZo.Presentation.Contents.SingleValuesTableContent.SingleValuesTableContentPropertyPage();
         }
     }
 }
