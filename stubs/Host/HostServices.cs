@@ -1,4 +1,4 @@
-// Stand-in for the host's exported services: the licence query (it always refuses), documents, file loading, threading, session.
+// Stand-in for the host's exported services: the licence query (it always refuses), documents, composition, file loading, threading, progress, undo, session.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -7,9 +7,13 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Threading;
+using NorleZo.ApplicationFramework;
+using NorleZo.ApplicationFramework.Commands;
+using NorleZo.ApplicationFramework.Undo;
 using NorleZo.ArtemiSuite.Shared.Module;
 using NorleZo.Recorder;
 using NorleZo.Recorder.UI;
+using NorleZo.UPS.Apps.Tools.ProgressPresentation;
 
 namespace NorleZo.ArtemiSuite
 {
@@ -34,6 +38,10 @@ namespace NorleZo.ArtemiSuite
     {
         private readonly List<IDocument> documents = new List<IDocument>();
 
+        // Optional, so that a manager composed without a container still opens documents; their imports then stay empty.
+        [Import(AllowDefault = true)]
+        private IComponentModel componentModel;
+
         public IEnumerable<IDocument> Documents => this.documents;
 
         public IDocument ActiveDocument { get; set; }
@@ -48,6 +56,7 @@ namespace NorleZo.ArtemiSuite
         {
             if (this.documents.Contains(document))
                 return;
+            this.componentModel?.SatisfyImports(document);
             document.Initialize();
             document.OnOpened();
             this.documents.Add(document);
@@ -110,5 +119,52 @@ namespace NorleZo.ArtemiSuite
     public class SessionEnvironment : ISessionEnvironment
     {
         public string ProgramData => Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+    }
+
+    /// <summary>Satisfies a part's imports through the host's container.</summary>
+    [Export(typeof(IComponentModel))]
+    public class ComponentModel : IComponentModel
+    {
+        // The host registers its container under this contract.
+        [Import]
+        private ICompositionService compositionService;
+
+        public void SatisfyImports(object part)
+        {
+            this.compositionService.SatisfyImportsOnce(part);
+        }
+    }
+
+    /// <summary>Creates the progress that a long task of a shell area reports to.</summary>
+    [Export(typeof(IProgressCreator))]
+    public class ProgressCreator : IProgressCreator
+    {
+        public IProgressReporting Create(string ownerId, string title)
+        {
+            return new ProgressReporting(ownerId, title);
+        }
+    }
+
+    /// <summary>A progress of a shell area's task, known by its owner and title.</summary>
+    public class ProgressReporting : IProgressReporting
+    {
+        public ProgressReporting(string ownerId, string title)
+        {
+            this.OwnerId = ownerId;
+            this.Title = title;
+        }
+
+        public string OwnerId { get; }
+        public string Title { get; }
+    }
+
+    /// <summary>Gives the undo service of the active document, or null when it has none.</summary>
+    [Export(typeof(IUndoServiceProvider))]
+    public class UndoServiceProvider : IUndoServiceProvider
+    {
+        [Import]
+        private IDocumentManager documentManager;
+
+        public IUndoService UndoService => (this.documentManager.ActiveDocument as IUndoProvider)?.UndoService;
     }
 }
