@@ -98,9 +98,11 @@ namespace NorleZo.Fundamentals.FileSystem
                 try
                 {
                     write(intermediate);
+                    // Replace swaps in one step, so a failed move still leaves the old target.
                     if (File.Exists(target.FullName))
-                        File.Delete(target.FullName);
-                    File.Move(intermediate.FullName, target.FullName);
+                        File.Replace(intermediate.FullName, target.FullName, null);
+                    else
+                        File.Move(intermediate.FullName, target.FullName);
                     return Observable.Empty<Unit>();
                 }
                 catch (Exception e)
@@ -116,13 +118,16 @@ namespace NorleZo.Fundamentals.FileSystem
 
 namespace NorleZo.Presentation.UI.Undo
 {
-    /// <summary>Keeps the edits of a presentation; it is dirty while an edit is left to undo.</summary>
+    /// <summary>
+    /// Keeps the edits of a presentation; it is dirty while an edit is left to undo. Every edit and undo
+    /// publishes the state, so a listener that was reset in between hears of the next edit.
+    /// </summary>
     public class PresentationUndoService : ApplicationFramework.Undo.IUndoService
     {
         private readonly BehaviorSubject<bool> dirty = new BehaviorSubject<bool>(false);
         private int edits;
 
-        public IObservable<bool> DirtyStateChanged => this.dirty.DistinctUntilChanged();
+        public IObservable<bool> DirtyStateChanged => this.dirty.AsObservable();
 
         public void RecordEdit()
         {
