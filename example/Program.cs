@@ -2,6 +2,8 @@
 using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.Linq;
+using System.Reflection;
 using NorleZo.ArtemiSuite;
 using NorleZo.ArtemiSuite.Recorder;
 using NorleZo.ArtemiSuite.Shared.Module;
@@ -10,14 +12,26 @@ namespace Recorder.Example
 {
     internal static class Program
     {
-        private static void Main()
+        private static int Main()
         {
             var catalog = new AggregateCatalog(new AssemblyCatalog(typeof(RecorderModule).Assembly), new AssemblyCatalog(typeof(LicenseQuery).Assembly));
             using (var container = new CompositionContainer(catalog))
             {
                 // The host's component model satisfies the imports of new documents through this container.
                 container.ComposeExportedValue<ICompositionService>(container);
-                foreach (IModule module in container.GetExportedValues<IModule>())
+                IModule[] modules;
+                try
+                {
+                    modules = container.GetExportedValues<IModule>().ToArray();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    // Mono has no WPF, so reading the module's types stops at the first one that needs it.
+                    Console.WriteLine("Loading the modules failed: " + e.LoaderExceptions.First().Message);
+                    return 1;
+                }
+
+                foreach (IModule module in modules)
                 {
                     Console.WriteLine("Module: " + module.FriendlyName);
                     try
@@ -31,6 +45,7 @@ namespace Recorder.Example
                     }
                 }
             }
+            return 0;
         }
     }
 }
