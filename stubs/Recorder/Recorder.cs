@@ -24,8 +24,12 @@ namespace NorleZo.Recorder
 
         public Recorder()
         {
+            // A change of frontend leaves the recording state, so a recording's progress stops too.
             this.FrontendService.FrontendChanged.Subscribe(fe =>
-                this.recordingState.OnNext(fe == null ? RecordingState.Available : RecordingState.WaitingForTrigger));
+            {
+                this.RecorderUpsApp.Stop();
+                this.recordingState.OnNext(fe == null ? RecordingState.Available : RecordingState.WaitingForTrigger);
+            });
             this.MultiTrigger = new MultiTrigger(this.FrontendService);
         }
 

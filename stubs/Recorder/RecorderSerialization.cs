@@ -1,6 +1,5 @@
 // Stand-in for the recorder library's archive: the recorder's settings in an XML file, one section per archive flag.
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using NorleZo.Recorder.FlowControl.Core;
@@ -120,7 +119,7 @@ namespace NorleZo.Recorder.UI
                     s.Threshold = (double)e.Attribute("Threshold");
                     break;
                 case TimeTriggerCondition t:
-                    t.TimeOfDay = TimeSpan.Parse((string)e.Attribute("TimeOfDay"), CultureInfo.InvariantCulture);
+                    t.TimeOfDay = (TimeSpan)e.Attribute("TimeOfDay");
                     break;
                 case LocationTriggerCondition l:
                     l.Latitude = (double)e.Attribute("Latitude");
