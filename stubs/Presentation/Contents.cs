@@ -1,11 +1,8 @@
-// Stand-in for the presentation library: contents, charts, templates and the property-page models that edit them.
+// Stand-in for the presentation library's single-value content: a table of readout rows, each with its value and setup.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using NorleZo.ApplicationEnvironment;
-using NorleZo.ApplicationFramework.Undo;
 using NorleZo.UPS;
 
 namespace NorleZo.Recorder.UI.Presentation.Contents
@@ -25,7 +22,7 @@ namespace NorleZo.Recorder.UI.Presentation.Contents
         public bool SupportsMinMax { get; set; } = true;
         public bool SupportsWarning { get; set; } = true;
 
-        public SingleValueSetup Copy()
+        internal SingleValueSetup Copy()
         {
             return (SingleValueSetup)this.MemberwiseClone();
         }
@@ -45,7 +42,7 @@ namespace NorleZo.Recorder.UI.Presentation.Contents
 
         public IObservable<SingleValueSetup> SetupChanged => this.setupChanged.AsObservable();
 
-        public SingleValueSetup Setup => this.setupChanged.Value;
+        private SingleValueSetup Setup => this.setupChanged.Value;
 
         public void SetValue(float value)
         {
@@ -81,10 +78,9 @@ namespace NorleZo.Recorder.UI.Presentation.Contents
     /// <summary>A table of single-value readouts, one row per reporter.</summary>
     public class SingleValueContent
     {
+        // Replayed so that a page opened later still gets the rows that exist; removed rows are filtered out.
         private readonly ReplaySubject<SingleValueReporter> added = new ReplaySubject<SingleValueReporter>();
         private readonly List<SingleValueReporter> reporters = new List<SingleValueReporter>();
-
-        public IReadOnlyList<SingleValueReporter> Reporters => this.reporters;
 
         public IObservable<SingleValueReporter> SingleValueObservable => this.added.Where(this.reporters.Contains);
 
