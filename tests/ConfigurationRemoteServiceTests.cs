@@ -5,6 +5,7 @@ using NorleZo.API.Remote.Recorder;
 using NorleZo.ArtemiSuite.Recorder;
 using NorleZo.Frontends.Source;
 using NorleZo.Recorder;
+using NorleZo.Recorder.OnlineAnalysis;
 using Xunit;
 using SlopeType = NorleZo.API.Remote.Recorder.SlopeType;
 
@@ -30,13 +31,20 @@ namespace Recorder.Tests
             this.triggers.SetStopDurationTrigger(0, 10);
             this.triggers.SetPreTrigger(2);
             this.recorder.FilenameGeneration.FilenamePattern = "Run1";
+            this.recorder.OnlineAnalysis.Add(new OnlineAnalysisDescriptor { Name = "Level" });
             this.service.Save(this.path);
+            this.recorder.OnlineAnalysis.Clear();
 
             this.triggers.RemoveStartTrigger(0);
             this.triggers.SetStopDurationTrigger(0, 99);
             this.triggers.SetPreTrigger(5);
             this.recorder.FilenameGeneration.FilenamePattern = "Run2";
+            var other = new FrontendInfo("SimFrontend", "Front B", "CH1");
+            this.recorder.FrontendService.PlugIn(other);
+            this.recorder.FrontendService.TryCreateFrontend(other);
         }
+
+        private string connectedFrontend => this.recorder.FrontendService.GetCurrentFrontend().Info.FriendlyName;
 
         public void Dispose()
         {
@@ -55,7 +63,7 @@ namespace Recorder.Tests
         [Theory]
         [InlineData(false, "Run2")]
         [InlineData(true, "Run1")]
-        public void LoadTriggerRestoresTheTriggersOnly_LoadAllTheFilePatternToo(bool all, string pattern)
+        public void LoadTriggerRestoresTheTriggersOnly_LoadAllTheFilePatternFrontendAndAnalysesToo(bool all, string pattern)
         {
             if (all)
                 this.service.LoadAll(this.path);
@@ -64,19 +72,22 @@ namespace Recorder.Tests
 
             Assert.Equal("2 Falling CH1 0.25 08:30:00 10 -2", this.savedTriggers());
             Assert.Equal(pattern, this.recorder.FilenameGeneration.FilenamePattern);
+            Assert.Equal(all ? "Front A" : "Front B", this.connectedFrontend);
+            Assert.Equal(all ? new[] { "Level" } : new string[0], this.recorder.OnlineAnalysis.Select(a => a.Name));
         }
 
         [Theory]
-        [InlineData("FrontendAndSensors")]
-        [InlineData("FlowControl")]
-        [InlineData("TaskList")]
-        [InlineData("Excitation")]
-        public void OtherLoads_LeaveTriggersAndFilePattern(string section)
+        [InlineData("FrontendAndSensors", "Front A")]
+        [InlineData("FlowControl", "Front B")]
+        [InlineData("TaskList", "Front B")]
+        [InlineData("Excitation", "Front B")]
+        public void OtherLoads_LeaveTriggersAndFilePattern_FrontendAndSensorsReconnectsTheSavedFrontend(string section, string frontend)
         {
             typeof(ConfigurationRemoteService).GetMethod("Load" + section).Invoke(this.service, new object[] { this.path });
 
             Assert.Equal(new[] { 99.0 }, this.recorder.MultiTrigger.StopTriggers.Select(t => ((DurationTriggerCondition)t.TriggerCondition).Duration));
             Assert.Equal("Run2", this.recorder.FilenameGeneration.FilenamePattern);
+            Assert.Equal(frontend, this.connectedFrontend);
         }
     }
 }

@@ -1,8 +1,12 @@
-// Stand-in for the recorder library's archive: the recorder's settings in an XML file, one section per archive flag.
+// Stand-in for the recorder library's archive: the recorder's settings in an XML file, one section per archive flag
+// that the stand-in recorder holds state for: Trigger, Filename, Excitation, Frontend (also read under DeviceRegistry)
+// and OnlineMonitor. TaskList, FlowControl, Autodeactivation and AudioDevice have no section.
 using System;
 using System.Linq;
 using System.Xml.Linq;
+using NorleZo.Frontends.Source;
 using NorleZo.Recorder.FlowControl.Core;
+using NorleZo.Recorder.OnlineAnalysis;
 
 namespace NorleZo.Recorder.UI
 {
@@ -29,6 +33,7 @@ namespace NorleZo.Recorder.UI
         {
             MultiTrigger mt = recorder.MultiTrigger;
             FilenameGeneration fg = recorder.FilenameGeneration;
+            FrontendInfo frontend = recorder.FrontendService.GetCurrentFrontend()?.Info;
             var root = new XElement("Recorder",
                 new XElement(RecorderArchiveFlags.Trigger.ToString(),
                     new XAttribute("StartAlgebra", mt.StartTriggerAlgebra),
@@ -43,7 +48,12 @@ namespace NorleZo.Recorder.UI
                     new XAttribute("AllowOverwrite", fg.AllowOverwrite),
                     new XAttribute("UsePatternGeneration", fg.UsePatternGeneration)),
                 new XElement(RecorderArchiveFlags.Excitation.ToString(),
-                    new XAttribute("Playing", recorder.ExcitationPlayer.Controller.IsPlaying)));
+                    new XAttribute("Playing", recorder.ExcitationPlayer.Controller.IsPlaying)),
+                frontend == null ? null : new XElement(RecorderArchiveFlags.Frontend.ToString(),
+                    new XAttribute("Device", frontend.Device),
+                    new XAttribute("FriendlyName", frontend.FriendlyName)),
+                new XElement(RecorderArchiveFlags.OnlineMonitor.ToString(),
+                    recorder.OnlineAnalysis.Select(a => new XElement("Analysis", new XAttribute("Name", a.Name ?? string.Empty)))));
             new XDocument(root).Save(path);
         }
 
@@ -85,6 +95,23 @@ namespace NorleZo.Recorder.UI
                     controller.Play();
                 else
                     controller.Stop();
+            }
+
+            // The saved frontend is connected only when a device of that type and name is plugged in.
+            XElement frontend = root.Element(RecorderArchiveFlags.Frontend.ToString());
+            if ((flags & (RecorderArchiveFlags.Frontend | RecorderArchiveFlags.DeviceRegistry)) != 0 && frontend != null)
+            {
+                FrontendInfo saved = recorder.FrontendService.EnumerateAvailableFrontends(true)
+                    .FirstOrDefault(f => f.Device == (string)frontend.Attribute("Device") && f.FriendlyName == (string)frontend.Attribute("FriendlyName"));
+                if (saved != null)
+                    recorder.FrontendService.TryCreateFrontend(saved);
+            }
+
+            XElement onlineMonitor = root.Element(RecorderArchiveFlags.OnlineMonitor.ToString());
+            if (flags.HasFlag(RecorderArchiveFlags.OnlineMonitor) && onlineMonitor != null)
+            {
+                recorder.OnlineAnalysis.Clear();
+                recorder.OnlineAnalysis.AddRange(onlineMonitor.Elements("Analysis").Select(e => new OnlineAnalysisDescriptor { Name = (string)e.Attribute("Name") }));
             }
         }
 
