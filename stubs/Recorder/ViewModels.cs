@@ -91,7 +91,7 @@ namespace NorleZo.Recorder.UI.ViewModels
         }
     }
 
-    public class SingleValueViewModel : ViewModelBase
+    public class SingleValueViewModel : OnlineAnalysisContentVm
     {
         public SingleValueViewModel(object content)
         {
@@ -110,11 +110,11 @@ namespace NorleZo.Recorder.UI.ViewModels
                 .SelectMany(c => Observable.FromEventPattern<System.ComponentModel.PropertyChangedEventArgs>(c, nameof(c.PropertyChanged)).Select(_ => (object)c));
     }
 
-    public class BargraphViewModel : ViewModelBase
+    public class BargraphViewModel : OnlineAnalysisContentVm
     {
     }
 
-    public class OnlineDiagramViewModel : ViewModelBase
+    public class OnlineDiagramViewModel : OnlineAnalysisContentVm
     {
         public string Title { get; set; }
     }
@@ -133,6 +133,11 @@ namespace NorleZo.Recorder.UI.ViewModels
         public OnlineAnalysisContentVm(AnalyseViewModel analysisViewModel)
         {
             this.analysis = new BehaviorSubject<AnalyseViewModel>(analysisViewModel);
+        }
+
+        /// <summary>A content whose analysis has no settings yet.</summary>
+        protected OnlineAnalysisContentVm() : this(new AnalyseViewModel())
+        {
         }
 
         public AnalyseViewModel AnalysisViewModel
