@@ -56,6 +56,12 @@ namespace NorleZo.ArtemiSuite
 
         public List<string> Sources { get; } = new List<string>();
 
+        /// <summary>The folder of a pool project that is active; "" is its top folder.</summary>
+        public string ActiveFolder { get; set; } = string.Empty;
+
+        /// <summary>A pool project's source files, each in its folder and selected or not.</summary>
+        public List<(string Folder, string FileName, bool Selected)> PoolSources { get; } = new List<(string Folder, string FileName, bool Selected)>();
+
         public string TargetDirectory { get; set; }
 
         public bool MarksActive { get; set; } = true;
@@ -104,7 +110,8 @@ namespace NorleZo.ArtemiSuite
         /// <summary>A source folder of "*" stands for the project's active folder.</summary>
         public void AddSourceFile(IDocument document, string sourceFolder, string fileName, bool select)
         {
-            ((ProjectDocument)document).Sources.Add(Path.Combine(sourceFolder, fileName));
+            var project = (ProjectDocument)document;
+            project.PoolSources.Add((sourceFolder == "*" ? project.ActiveFolder : sourceFolder, fileName, select));
         }
 
         public void Calculate(IDocument document)
@@ -154,6 +161,8 @@ namespace NorleZo.ArtemiSuite
         {
             if (cancel.IsCancellationRequested)
                 return Task.FromCanceled(cancel);
+            // The host shows the whole calculation as one progress, titled after its specification.
+            createProgress(Path.GetFileNameWithoutExtension(processingSpecification));
             this.Results.AddRange(sourceFiles.Select(f => Path.Combine(targetDirectory, Path.GetFileName(f))));
             return Task.CompletedTask;
         }

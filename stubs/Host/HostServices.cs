@@ -82,7 +82,7 @@ namespace NorleZo.ArtemiSuite
 
         public string GetDocumentIdentifier(IDocument document)
         {
-            string path = (document as Shared.Module.Persistence.IPersistenceProvider)?.PersistenceHandler?.FilePath;
+            string path = (document as Shared.Module.Persistence.IPersistenceProvider)?.PersistenceHandler?.FilePath ?? (document as ProjectDocument)?.FilePath;
             return string.IsNullOrEmpty(path) ? "*" + document.DocumentName : path;
         }
     }
