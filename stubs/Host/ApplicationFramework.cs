@@ -1,4 +1,4 @@
-// Stand-in for the host application framework: commands, progress, undo, persistence and composition contracts.
+// Stand-in for the host application framework: observables, persistence, composition and recent-file contracts, commands, progress, the reporting and data-viewer services, undo.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for the host's module contracts: module start, document factories, loaders, registries and shared commands.
+// Stand-in for the host's module contracts: module start, document factories, file loaders, registries, persistence and workbook persisters, shared commands, recent recordings, edit commands.
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;

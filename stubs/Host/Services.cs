@@ -1,4 +1,4 @@
-// Stand-in for the host's services that the module imports: licence, session, documentation templates, progress, sensors, player.
+// Stand-in for the host's services that the module imports: licence, session, documentation templates, progress, sensors, player, the remote API contracts and the processing network.
 using System;
 
 namespace NorleZo.Recorder

@@ -1,4 +1,4 @@
-// Stand-in for the host application's shell contracts: documents, tool windows, commands and the services that open them.
+// Stand-in for the host application's shell contracts: documents, tool windows, the document manager, file loading, shared commands, threading, and the pool, automation and post-processing services.
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,4 @@
-// Stand-in for the host's data binding: channels of the processing network, binders and the processors they connect.
+// Stand-in for the host's data binding: channels of the processing network, binders and the processors they connect, and the min/max helper.
 using System;
 using System.ComponentModel.Composition;
 

@@ -1,4 +1,4 @@
-// Stand-in for the host's static resources: the file types it knows and its icons (blank placeholders).
+// Stand-in for the host's static resources: the file types it knows, its icons (blank placeholders), the display-name attribute and the help topics.
 using System.Windows.Media.Imaging;
 
 namespace NorleZo.StaticResources

@@ -1,4 +1,4 @@
-// Stand-in for the presentation and chart libraries: contents, charts, templates, axis ranges and their page models.
+// Stand-in for the presentation and chart libraries: contents, charts, templates, axis ranges, their page models, documentation schemas and the online presentation.
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -1,4 +1,4 @@
-// Stand-in for the recorder library's file name settings: a base directory and a pattern whose variables are resolved.
+// Stand-in for the recorder library's file name settings: a base directory and a pattern whose variables are resolved from a property catalogue.
 using System;
 using System.IO;
 using System.Reactive.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for the recorder library's frontend handling: the frontends are simulated devices that the caller plugs in.
+// Stand-in for the recorder library's frontend handling and auto-range measurement: the frontends are simulated devices that the caller plugs in.
 using System;
 using System.Collections.Generic;
 using System.Linq;

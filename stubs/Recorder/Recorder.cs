@@ -1,4 +1,4 @@
-// Stand-in for the recorder library's engine: a recorder without hardware that acts on the frontends its caller plugs in.
+// Stand-in for the recorder library's engine: a recorder without hardware that acts on the frontends its caller plugs in; its recording states, monitoring, excitation player, recording progress, extensions and the recorder service contract.
 using System;
 using System.Collections.Generic;
 using System.Reactive.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for the recorder library's triggers: start and stop trigger lists with their conditions and combination.
+// Stand-in for the recorder library's triggers: start and stop trigger lists with their conditions and combination, and the channels a trigger may watch.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for the recorder library's view models: plain holders of what they are given.
+// Stand-in for the recorder library's view models (configuration, tool window, online monitor and its analyses, property pages, measuring setup) and its settings: plain holders of what they are given.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,4 +1,4 @@
-// Stand-in for the host's property-page framework: pages, their exports, and the mediators that pick what a selection shows.
+// Stand-in for the host's property-page framework: pages, their exports, the mediators that pick what a selection shows, and the settings-page contracts.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
