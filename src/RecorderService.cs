@@ -88,7 +88,20 @@ namespace NorleZo.ArtemiSuite.Recorder
         #endregion
 
 
-        NorleZo.Recorder.Recorder IRecorderService.Recorder => lazyRecorder.Value;
+        NorleZo.Recorder.Recorder IRecorderService.Recorder
+        {
+            get
+            {
+                if (lazyRecorder.IsValueCreated)
+                    return lazyRecorder.Value;
+
+                // The network exists only from here on, so a consumer that read a null network
+                // before learns of it now.
+                var recorder = lazyRecorder.Value;
+                onNetworkChanged();
+                return recorder;
+            }
+        }
         bool IRecorderService.IsRecorderCreated => lazyRecorder.IsValueCreated;
 
         public object Network

@@ -62,6 +62,26 @@ namespace Recorder.Tests
         }
 
         [Fact]
+        public void Network_ReadBeforeTheRecorder_IsAnnouncedOnceTheRecorderIsCreated()
+        {
+            using (var container = Compose())
+            {
+                var service = container.GetExportedValue<IRecorderService>();
+                var provider = (IUpsNetworkProvider)service;
+                Assert.Null(provider.Network);
+                object announced = null;
+                int changes = 0;
+                provider.NetworkChanged += (s, e) => { changes++; announced = provider.Network; };
+
+                var recorder = service.Recorder;
+                _ = service.Recorder;
+
+                Assert.Equal(1, changes);
+                Assert.Same(recorder.RecorderUpsApp.Network, announced);
+            }
+        }
+
+        [Fact]
         public void Recorder_BehindTheRefusedLicence_ClearsEveryLicenceFlag()
         {
             LicConfig.DecoderEnabled = LicConfig.DataRec4Enabled = LicConfig.IsSoundPowerEnabled = true;
