@@ -94,6 +94,8 @@ namespace NorleZo.ArtemiSuite.Recorder
             {
                 recorder.FrontendService.ReleaseFrontend();
                 recordingEnabled = false;
+                // The auto-range service measured the released frontend, so it is rebuilt on next use.
+                myAutoRangeService = null;
             }
 
 

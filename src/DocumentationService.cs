@@ -2,11 +2,14 @@ using NorleZo.Recorder.UI;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using log4net;
 
 namespace NorleZo.ArtemiSuite.Recorder
 {
     public class DocumentationService : IDocumentationService
     {
+        private static readonly ILog logger = LogManager.GetLogger(typeof(DocumentationService));
+
         private readonly ISessionEnvironment sessionEnvironment;
         private readonly ITemplateDocumentationService templateDocumentationService;
 
@@ -38,8 +41,9 @@ namespace NorleZo.ArtemiSuite.Recorder
             {
                 this.templateDocumentationService.Open();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                logger.Error("Opening the documentation template failed", e);
             }
         }
 
@@ -56,8 +60,9 @@ namespace NorleZo.ArtemiSuite.Recorder
                     this.templateDocumentationService.OpenFromDocumentationItem(clone);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                logger.Error("Opening a documentation template from a documentation item failed", e);
             }
         }
 

@@ -49,6 +49,7 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages.ViewModels
                 OnPropertyChanged(nameof(ChannelsSelected));
                 OnPropertyChanged(nameof(SelectAllControlChannels));
                 OnPropertyChanged(nameof(SelectionStatus));
+                OnPropertyChanged(nameof(ControlSelectionStatus));
             }));
 
             // Reporters arrive on the dispatcher, so the bound collection is only changed on the
@@ -56,13 +57,14 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages.ViewModels
             disposables.Add(svContent.SingleValueObservable.ObserveOnDispatcher().Subscribe((svr) =>
             {
                 var svm = new SingleValueSettingsVm(svr);
+                disposables.Add(svm);
                 // A reporter delivered twice makes Add throw, since the dictionary keys must be
                 // unique.
                 viewModels.Add(svr, svm);
                 svSettings.Add(svm);
                 // Only completion matters here: it removes the entry. The setup values themselves
                 // are applied by SingleValueSettingsVm.
-                svr.SetupChanged.ObserveOnDispatcher().Subscribe(
+                disposables.Add(svr.SetupChanged.ObserveOnDispatcher().Subscribe(
                     (us) =>
                     {
                     },
@@ -70,15 +72,15 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages.ViewModels
                     {
                         svSettings.Remove(viewModels[svr]);
                         viewModels.Remove(svr);
-                    });
+                    }));
             }));
         }
 
         protected override void OnDispose()
         {
             base.OnDispose();
-            // Ends the selection and reporter subscriptions; the per-reporter setup subscriptions
-            // are not in this set.
+            // Ends the selection and reporter subscriptions, the per-reporter setup subscriptions
+            // and those of the settings entries.
             this.disposables.Dispose();
         }
 
@@ -241,9 +243,10 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages.ViewModels
     /// <summary>
     /// Mirrors one reporter's user setup. An unset limit is stored as an infinity and shown as NaN.
     /// </summary>
-    public class SingleValueSettingsVm : NotifyPropertyChangedBase
+    public class SingleValueSettingsVm : NotifyPropertyChangedBase, IDisposable
     {
         private SingleValueReporter reporter;
+        private readonly IDisposable setupSubscription;
         private double min;
         private double max;
         private double warningMin;
@@ -257,7 +260,7 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages.ViewModels
 
             // Every setup update overwrites all local values; the Supports flags are set without a
             // change notification.
-            reporter.SetupChanged.Subscribe((us) =>
+            this.setupSubscription = reporter.SetupChanged.Subscribe((us) =>
             {
                 min = us.UserMin;
                 max = us.UserMax;
@@ -273,6 +276,11 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages.ViewModels
                 OnPropertyChanged(nameof(WarningMax));
                 OnPropertyChanged(nameof(Name));
             });
+        }
+
+        public void Dispose()
+        {
+            this.setupSubscription.Dispose();
         }
 
         public string Id
