@@ -19,7 +19,7 @@ namespace NorleZo.ArtemiSuite.Recorder
         protected WorkbookPersister(TDocumentFactory factory, string documentFileName)
             : base(factory)
         {
-            createNewDocument = () => (TDocument)(IDocument)factory.CreateNew();
+            createNewDocument = () => (TDocument)factory.CreateNew();
             this.documentFileName = documentFileName;
         }
 
