@@ -19,7 +19,7 @@ namespace NorleZo.ArtemiSuite.Recorder
     {
         private readonly NorleZo.Recorder.Recorder recorder;
         private bool recordingEnabled;
-        private NorleZo.Recorder.ConfigurationServices.AutoRangeService myAutoRangeService;
+        private NorleZo.Recorder.ConfigurationServices.AutoRangeService autoRangeService;
 
         /// <summary>
         /// The enabled flag is seeded from the recorder's current state so callers see a valid
@@ -95,15 +95,15 @@ namespace NorleZo.ArtemiSuite.Recorder
                 recorder.FrontendService.ReleaseFrontend();
                 recordingEnabled = false;
                 // The auto-range service measured the released frontend, so it is rebuilt on next use.
-                myAutoRangeService = null;
+                autoRangeService = null;
             }
 
 
-            var adf = recorder.FrontendService.EnumerateAvailableFrontends(false).ToList();
+            var availableFrontends = recorder.FrontendService.EnumerateAvailableFrontends(false).ToList();
 
             // A null name is matched by the descriptor's device type; otherwise the friendly name
             // must match exactly. The first match wins when names repeat.
-            var frontend = fd.Name == null ? adf?.FirstOrDefault(f => $"{f.Device}" == fd.DeviceType) : adf?.FirstOrDefault(f => f.FriendlyName == fd.Name);
+            var frontend = fd.Name == null ? availableFrontends?.FirstOrDefault(f => $"{f.Device}" == fd.DeviceType) : availableFrontends?.FirstOrDefault(f => f.FriendlyName == fd.Name);
 
             if (frontend == null)
             {
@@ -114,7 +114,7 @@ namespace NorleZo.ArtemiSuite.Recorder
             recordingEnabled = recorder.FrontendService.TryCreateFrontend(frontend);
             // Auto-range is rebuilt for every newly created frontend so it never measures a device
             // that has been released.
-            myAutoRangeService = new NorleZo.Recorder.ConfigurationServices.AutoRangeService(recorder.FrontendService.GetCurrentFrontend());
+            autoRangeService = new NorleZo.Recorder.ConfigurationServices.AutoRangeService(recorder.FrontendService.GetCurrentFrontend());
 
 
             return recordingEnabled;
@@ -166,18 +166,18 @@ namespace NorleZo.ArtemiSuite.Recorder
         {
             // Created on first use when no frontend was connected through this service, for
             // example one chosen in the user interface.
-            if (myAutoRangeService == null)
-                myAutoRangeService = new NorleZo.Recorder.ConfigurationServices.AutoRangeService(recorder.FrontendService.GetCurrentFrontend());
+            if (autoRangeService == null)
+                autoRangeService = new NorleZo.Recorder.ConfigurationServices.AutoRangeService(recorder.FrontendService.GetCurrentFrontend());
 
-            myAutoRangeService.StartMeasurement(null);
+            autoRangeService.StartMeasurement(null);
         }
 
         public void StopAutoRange()
         {
-            if (myAutoRangeService == null)
-                myAutoRangeService = new NorleZo.Recorder.ConfigurationServices.AutoRangeService(recorder.FrontendService.GetCurrentFrontend());
+            if (autoRangeService == null)
+                autoRangeService = new NorleZo.Recorder.ConfigurationServices.AutoRangeService(recorder.FrontendService.GetCurrentFrontend());
 
-            myAutoRangeService.StopMeasurement();
+            autoRangeService.StopMeasurement();
         }
 
         public bool GetIsRecordingEnabled()

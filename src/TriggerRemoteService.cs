@@ -27,18 +27,18 @@ namespace NorleZo.ArtemiSuite.Recorder
         /// Channel and threshold are set by the helper against a fresh channel report, then the
         /// slope is set. Any value other than Rising becomes Falling.
         /// </summary>
-        private void SetSignalTriggerCondition(SignalTriggerCondition recievingCondition, SlopeType slope, string sourceChannelName, double thresholdValue)
+        private void SetSignalTriggerCondition(SignalTriggerCondition receivingCondition, SlopeType slope, string sourceChannelName, double thresholdValue)
         {
             var channelReports = recorder.MultiTrigger.SampledChannelReporter.CreateReport();
-            NorleZo.Recorder.UpsNetwork.Trigger.TriggerConfigHelper.Configure(recievingCondition, channelReports, sourceChannelName, thresholdValue);
+            NorleZo.Recorder.UpsNetwork.Trigger.TriggerConfigHelper.Configure(receivingCondition, channelReports, sourceChannelName, thresholdValue);
 
             if (slope == SlopeType.Rising)
             {
-                recievingCondition.Slope = NorleZo.Recorder.SlopeType.Rising;
+                receivingCondition.Slope = NorleZo.Recorder.SlopeType.Rising;
             }
             else
             {
-                recievingCondition.Slope = NorleZo.Recorder.SlopeType.Falling;
+                receivingCondition.Slope = NorleZo.Recorder.SlopeType.Falling;
             }
         }
 
