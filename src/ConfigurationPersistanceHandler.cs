@@ -97,8 +97,8 @@ namespace NorleZo.ArtemiSuite.Recorder
 
         public bool SaveAs(string filePathWithoutExtension)
         {
-            var clipFilePath = filePathWithoutExtension + FileTypes.AsRecorderConfiguration.Extension;
-            return internalSaveToFile(clipFilePath);
+            var filePath = filePathWithoutExtension + FileTypes.AsRecorderConfiguration.Extension;
+            return internalSaveToFile(filePath);
         }
 
         public void ClearFile(bool shouldBeDirty)

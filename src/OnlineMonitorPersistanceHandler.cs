@@ -104,8 +104,8 @@ namespace NorleZo.ArtemiSuite.Recorder
         {
             // Produces the path and extension for saving, e.g. "C:\x\Monitor" becomes
             // "C:\x\Monitor" followed by the settings extension.
-            var clipFilePath = filePathWithoutExtension + FileTypes.AsRecorderOnlineMonitorSettings.Extension;
-            return internalSaveToFile(clipFilePath);
+            var filePath = filePathWithoutExtension + FileTypes.AsRecorderOnlineMonitorSettings.Extension;
+            return internalSaveToFile(filePath);
         }
 
         public void ClearFile(bool shouldBeDirty)

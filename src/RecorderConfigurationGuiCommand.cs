@@ -24,10 +24,10 @@ namespace NorleZo.ArtemiSuite.Recorder
         {
             // SingleOrDefault throws if two configuration documents are ever open at the same
             // time.
-            var singleOrDefault = this.documentManager.Documents.SingleOrDefault(doc => doc is ConfigurationDocument);
-            if (singleOrDefault != null)
+            var openDocument = this.documentManager.Documents.SingleOrDefault(doc => doc is ConfigurationDocument);
+            if (openDocument != null)
             {
-                this.documentManager.ActiveDocument = singleOrDefault;
+                this.documentManager.ActiveDocument = openDocument;
                 return;
             }
             this.documentManager.Open(new ConfigurationDocument());
