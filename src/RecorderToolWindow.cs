@@ -26,10 +26,10 @@ namespace NorleZo.ArtemiSuite.Recorder
         /// Builds the view and view model right away, so the recorder service is asked for its
         /// recorder, and the recorder is created, as soon as the window exists.
         /// </summary>
-        public RecorderToolWindow(ISharedCommandManager sharedCommandManager, NorleZo.Recorder.IRecorderService recorder, IRecentRecordings recentRecordings)
+        public RecorderToolWindow(ISharedCommandManager sharedCommandManager, NorleZo.Recorder.IRecorderService recorderService, IRecentRecordings recentRecordings)
         {
             this.sharedCommandManager = sharedCommandManager;
-            this.recorderService = recorder;
+            this.recorderService = recorderService;
             this.recentRecordings = recentRecordings;
             init();
         }
@@ -95,9 +95,9 @@ namespace NorleZo.ArtemiSuite.Recorder
             recorderService.Recorder.RecordingEnded.Subscribe(recordingEnded_OnNext);
         }
 
-        private void recordingEnded_OnNext(string s)
+        private void recordingEnded_OnNext(string filePath)
         {
-            recentRecordings?.Add(s, "Recorder");
+            recentRecordings?.Add(filePath, "Recorder");
         }
     }
 }
