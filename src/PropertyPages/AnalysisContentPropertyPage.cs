@@ -60,15 +60,15 @@ public class AnalysisContentPropertyPage : IPropertyPage
                     };
                     title = RecorderModule_Strings.Title_PropPage_Bargraph;
                 }
-                else if (content is OnlineDiagramViewModel scaleViewModel)
+                else if (content is OnlineDiagramViewModel diagramViewModel)
                 {
                     ui = new OnlineContentPropertyPageUi
                     {
-                        DataContext = scaleViewModel,
+                        DataContext = diagramViewModel,
                     };
                     // Diagrams take their title from the model; the value is read once here and
                     // not refreshed.
-                    title = scaleViewModel.Title;
+                    title = diagramViewModel.Title;
                 }
                 else
                 {

@@ -102,13 +102,13 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages
                 // all Empty means no axis page.
                 if (axisRangesProviders.Any(p => p != AxisRangesProvider.Empty))
                 {
-                    var compoAxisModel = new AxisRangePropertyPageModel(axisRangesProviders);
+                    var axisRangeModel = new AxisRangePropertyPageModel(axisRangesProviders);
 
                     // The axis model is owned by this mediator and is disposed on the next
                     // enumeration or on reset.
-                    this.resources.Add(compoAxisModel);
+                    this.resources.Add(axisRangeModel);
 
-                    yield return compoAxisModel;
+                    yield return axisRangeModel;
                 }
 
                 IEnumerable<IPresentationDocumentationSchemaProvider> docuSchema = composition.DocumentationSchemaProviders;

@@ -67,8 +67,8 @@ namespace NorleZo.Recorder.UI.PropertyPage
             }
             set
             {
-                var vm = value as IEnumerable<ImageContentUserFocusData>;
-                FrameworkElement.DataContext = vm != null ? new ImageContentPropertyPageViewModel(vm.Select(i => i.Content), undoServiceProvider.UndoService) : null;
+                var userFocusDatas = value as IEnumerable<ImageContentUserFocusData>;
+                FrameworkElement.DataContext = userFocusDatas != null ? new ImageContentPropertyPageViewModel(userFocusDatas.Select(i => i.Content), undoServiceProvider.UndoService) : null;
             }
         }
 
