@@ -54,24 +54,24 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages.ViewModels
 
             // Reporters arrive on the dispatcher, so the bound collection is only changed on the
             // UI thread.
-            disposables.Add(svContent.SingleValueObservable.ObserveOnDispatcher().Subscribe((svr) =>
+            disposables.Add(svContent.SingleValueObservable.ObserveOnDispatcher().Subscribe((reporter) =>
             {
-                var svm = new SingleValueSettingsVm(svr);
-                disposables.Add(svm);
+                var settings = new SingleValueSettingsVm(reporter);
+                disposables.Add(settings);
                 // A reporter delivered twice makes Add throw, since the dictionary keys must be
                 // unique.
-                viewModels.Add(svr, svm);
-                svSettings.Add(svm);
+                viewModels.Add(reporter, settings);
+                svSettings.Add(settings);
                 // Only completion matters here: it removes the entry. The setup values themselves
                 // are applied by SingleValueSettingsVm.
-                disposables.Add(svr.SetupChanged.ObserveOnDispatcher().Subscribe(
-                    (us) =>
+                disposables.Add(reporter.SetupChanged.ObserveOnDispatcher().Subscribe(
+                    (setup) =>
                     {
                     },
                     () =>
                     {
-                        svSettings.Remove(viewModels[svr]);
-                        viewModels.Remove(svr);
+                        svSettings.Remove(viewModels[reporter]);
+                        viewModels.Remove(reporter);
                     }));
             }));
         }
@@ -260,16 +260,16 @@ namespace NorleZo.ArtemiSuite.Recorder.PropertyPages.ViewModels
 
             // Every setup update overwrites all local values; the Supports flags are set without a
             // change notification.
-            this.setupSubscription = reporter.SetupChanged.Subscribe((us) =>
+            this.setupSubscription = reporter.SetupChanged.Subscribe((setup) =>
             {
-                min = us.UserMin;
-                max = us.UserMax;
-                warningMin = us.WarningMin;
-                warningMax = us.WarningMax;
-                name = us.Name;
-                id = us.Id;
-                SupportsMinMax = us.SupportsMinMax;
-                SupportsWarning = us.SupportsWarning;
+                min = setup.UserMin;
+                max = setup.UserMax;
+                warningMin = setup.WarningMin;
+                warningMax = setup.WarningMax;
+                name = setup.Name;
+                id = setup.Id;
+                SupportsMinMax = setup.SupportsMinMax;
+                SupportsWarning = setup.SupportsWarning;
                 OnPropertyChanged(nameof(Min));
                 OnPropertyChanged(nameof(Max));
                 OnPropertyChanged(nameof(WarningMin));
