@@ -175,7 +175,7 @@ namespace NorleZo.ArtemiSuite.Recorder
         public ApplicationFramework.IObservable Observable => viewModel;
         #endregion IObservableProvider
 
-        #region IPlayClient
+        #region IPlayerClient
 
         string IPlayerClient.PlayerClientName => DocumentName;
 
@@ -194,6 +194,6 @@ namespace NorleZo.ArtemiSuite.Recorder
         {
             recorderService.Recorder.Monitoring.WithdrawServices();
         }
-        #endregion IPlayClient
+        #endregion IPlayerClient
     }
 }
